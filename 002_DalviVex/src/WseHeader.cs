@@ -1,0 +1,55 @@
+using System.Text;
+using System.Xml;
+using System.ServiceModel.Channels;
+
+namespace DalviVex
+{
+    /// <summary>
+    /// SOAP header that carries an already built SAML assertion document as the body of a
+    /// wss:Security element. The document is written verbatim.
+    /// </summary>
+    public class WseHeader : MessageHeader
+    {
+        private const string WsseNamespaceToken = "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd";
+
+        public WseHeader(XmlDocument xml)
+        {
+            // Whitespace in the assertion is kept as received, so the header reproduces the text
+            // the service returned.
+            xml.PreserveWhitespace = true;
+            this.xml = xml;
+        }
+
+        public XmlDocument xml { get; private set; }
+
+        protected override void OnWriteStartHeader(XmlDictionaryWriter writer, MessageVersion messageVersion)
+        {
+            base.OnWriteStartHeader(writer, messageVersion);
+            // The name has no namespace, so the wss prefix used in Name is declared here by hand.
+            writer.WriteAttributeString("xmlns:wss", WsseNamespaceToken);
+            writer.WriteAttributeString("xmlns:s", "http://schemas.xmlsoap.org/soap/envelope/");
+        }
+
+        protected override void OnWriteHeaderContents(XmlDictionaryWriter writer, MessageVersion messageVersion)
+        {
+            var bytes = Encoding.UTF8.GetBytes(xml.OuterXml);
+            // WriteRaw does no escaping, so the assertion's markup is inserted unchanged.
+            writer.WriteRaw(Encoding.UTF8.GetChars(bytes), 0, Encoding.UTF8.GetCharCount(bytes));
+        }
+
+        public override string Name
+        {
+            get { return "wss:Security"; }
+        }
+
+        public override string Namespace
+        {
+            get { return ""; }
+        }
+
+        public override bool MustUnderstand
+        {
+            get { return false; }
+        }
+    }
+}
