@@ -21,8 +21,9 @@ namespace DalviVex
         public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
             // The fields are copied when the client runtime is built. Changes made to this
-            // behaviour after that point do not reach the inspector.
-            clientRuntime.ClientMessageInspectors.Add(new ClientMessageInspector { _cfoperatore = _cfoperatore, _pincohesion = _pincohesion, _passwordcohesion = _passwordcohesion, _otpcohesion = _otpcohesion, AmbienteTest = AmbienteTest, DEBUG = DEBUG, INIBasePath = INIBasePath });
+            // behaviour after that point do not reach the inspector. MessageInspectors is the
+            // collection ClientMessageInspectors returns on .NET Framework; Mono implements only it.
+            clientRuntime.MessageInspectors.Add(new ClientMessageInspector { _cfoperatore = _cfoperatore, _pincohesion = _pincohesion, _passwordcohesion = _passwordcohesion, _otpcohesion = _otpcohesion, AmbienteTest = AmbienteTest, DEBUG = DEBUG, INIBasePath = INIBasePath });
         }
 
         public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)

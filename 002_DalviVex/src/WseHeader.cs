@@ -24,10 +24,12 @@ namespace DalviVex
 
         protected override void OnWriteStartHeader(XmlDictionaryWriter writer, MessageVersion messageVersion)
         {
-            base.OnWriteStartHeader(writer, messageVersion);
-            // The name has no namespace, so the wss prefix used in Name is declared here by hand.
-            writer.WriteAttributeString("xmlns:wss", WsseNamespaceToken);
-            writer.WriteAttributeString("xmlns:s", "http://schemas.xmlsoap.org/soap/envelope/");
+            // Name and Namespace hold "wss:Security" and "", which a writer that checks names
+            // refuses; the element is written from its prefix, local name and namespace, and the
+            // wss and s prefixes are declared on it.
+            writer.WriteStartElement("wss", "Security", WsseNamespaceToken);
+            writer.WriteAttributeString("xmlns", "wss", null, WsseNamespaceToken);
+            writer.WriteAttributeString("xmlns", "s", null, "http://schemas.xmlsoap.org/soap/envelope/");
         }
 
         protected override void OnWriteHeaderContents(XmlDictionaryWriter writer, MessageVersion messageVersion)
