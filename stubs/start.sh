@@ -11,7 +11,9 @@ hosts="sartest.sanita.marche.it sar.sanita.marche.it cohesion2.regione.marche.it
 mkdir -p "$out"
 cd "$out"
 if [ ! -f server.crt ]; then
-  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Back end stand-in CA" -keyout ca.key -out ca.crt \
+  # A name of its own for each CA: cert-sync files CAs by subject hash, and one that replaces a
+  # CA of the same name is removed with it.
+  openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=Back end stand-in CA $(date +%s)" -keyout ca.key -out ca.crt \
     -addext basicConstraints=critical,CA:TRUE -addext keyUsage=critical,keyCertSign,cRLSign 2>/dev/null
   openssl req -newkey rsa:2048 -nodes -subj "/CN=sartest.sanita.marche.it" -keyout server.key -out server.csr 2>/dev/null
   printf 'subjectAltName=DNS:%s,DNS:%s,DNS:%s\n' $hosts > server.ext
