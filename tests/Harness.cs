@@ -53,13 +53,15 @@ namespace CallWS.Tests
 
         public static void Input(string input) => File.WriteAllText(Path.Combine(BinDir, "WsLibInput.ini"), input);
 
-        public static IniFile OutputFile => new IniFile(Path.Combine(BinDir, "WsLibOutput.ini"));
+        public static readonly string OutputPath = Path.Combine(BinDir, "WsLibOutput.ini");
+
+        public static IniFile OutputFile => new IniFile(OutputPath);
 
         public static Dictionary<string, Dictionary<string, string>> Output()
         {
             var sections = new Dictionary<string, Dictionary<string, string>>();
             Dictionary<string, string> current = null;
-            foreach (string line in File.Exists(OutputFile.path) ? File.ReadAllLines(OutputFile.path) : new string[0])
+            foreach (string line in File.Exists(OutputPath) ? File.ReadAllLines(OutputPath) : new string[0])
                 if (line.StartsWith("["))
                     sections[line.Trim('[', ']')] = current = new Dictionary<string, string>();
                 else

@@ -23,7 +23,7 @@ namespace CallWS.Tests
             string printed = Run(args);
             Assert.StartsWith(message, printed);
             Assert.Contains("Uso: CallWS <CodiceFiscaleOperatore> <WSDaRichiamare> <PINCohesion> <PasswordCohesion> [OTPCohesion]", printed);
-            Assert.False(File.Exists(OutputFile.path));
+            Assert.False(File.Exists(OutputPath));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace INI
     /// </summary>
     public class IniFile
     {
-        public string path;
+        private string path;
 
         public IniFile(string INIPath)
         {

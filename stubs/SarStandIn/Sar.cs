@@ -1,7 +1,8 @@
 // Stand-in for the SAR e-prescription services (/services/...). It answers in the namespace of
 // the request, dispatching on the body's first element, and keeps prescriptions in memory, keyed
 // by NRE, for the life of the process. A call needs the wss:Security header with an assertion
-// the STS stand-in issued.
+// the STS stand-in issued, and pinCode, cfAssistito and codiceAss encrypted with SanitelCF.cer,
+// which it decrypts with its own key.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -55,6 +56,7 @@ static class Sar
         XNamespace ns = richiesta.Name.Namespace;
         try
         {
+            Decifra(richiesta, "pinCode");
             lock (Ricette)
                 return new XElement(ns + op.Ricevuta, new XElement(ns + op.Esito, "0000"), op.Esegui(richiesta, ns));
         }
@@ -76,7 +78,7 @@ static class Sar
         {
             Dati = r,
             Righe = r.Element(ns + "ElencoDettagliPrescrizioni")?.Elements().ToList() ?? new List<XElement>(),
-            CodiceAss = Decifra(Valore(r, "codiceAss")),
+            CodiceAss = Decifra(r, "codiceAss"),
             CodAutenticazione = NuovoCodice(),
             DataInserimento = Adesso(),
         };
@@ -106,7 +108,7 @@ static class Sar
     static IEnumerable<object> VisualizzaErogato(XElement r, XNamespace ns)
     {
         Ricetta ricetta = Attiva(r);
-        if (Decifra(Valore(r, "cfAssistito")) != ricetta.CodiceAss)
+        if (Decifra(r, "cfAssistito") != ricetta.CodiceAss)
             throw new Rifiuto("9007", "CfAssistito diverso da quello della ricetta.");
         string tipoOperazione = Valore(r, "tipoOperazione");
         if (tipoOperazione == "1")
@@ -167,7 +169,7 @@ static class Sar
     /// </summary>
     static IEnumerable<object> InterrogaNreUtilizzati(XElement r, XNamespace ns)
     {
-        string nre = Valore(r, "nre"), cfMedico = Valore(r, "cfMedico"), cfAssistito = Decifra(Valore(r, "cfAssistito")), tipoPrescr = Valore(r, "tipoPrescr");
+        string nre = Valore(r, "nre"), cfMedico = Valore(r, "cfMedico"), cfAssistito = Decifra(r, "cfAssistito"), tipoPrescr = Valore(r, "tipoPrescr");
         string dal = Valore(r, "dataCompilazioneRicettaDal"), al = Valore(r, "dataCompilazioneRicettaAl");
         var trovate = Ricette.Where(p => (nre == "" || p.Key == nre) && (cfMedico == "" || Valore(p.Value.Dati, "cfMedico1") == cfMedico)
             && (cfAssistito == "" || p.Value.CodiceAss == cfAssistito) && (tipoPrescr == "" || Valore(p.Value.Dati, "tipoPrescrizione") == tipoPrescr)
@@ -225,18 +227,17 @@ static class Sar
     }
 
     /// <summary>
-    /// Decrypts a value encrypted with SanitelCF.cer; one that isn't (the client sends values
-    /// longer than 16 characters as read) stays as it is.
+    /// A field that comes encrypted with SanitelCF.cer, decrypted; one that doesn't is refused.
     /// </summary>
-    static string Decifra(string valore)
+    static string Decifra(XElement r, string campo)
     {
         try
         {
-            return Encoding.ASCII.GetString(Key.Decrypt(Convert.FromBase64String(valore), RSAEncryptionPadding.Pkcs1));
+            return Encoding.ASCII.GetString(Key.Decrypt(Convert.FromBase64String(Valore(r, campo)), RSAEncryptionPadding.Pkcs1));
         }
         catch (Exception e) when (e is FormatException || e is CryptographicException)
         {
-            return valore;
+            throw new Rifiuto("9013", campo + " non cifrato con SanitelCF.cer.");
         }
     }
 
