@@ -71,13 +71,17 @@ namespace CallWS.Tests
 
         public static string NewNre() => "1100A" + Guid.NewGuid().ToString("N").Substring(0, 10).ToUpperInvariant();
 
+        /// <summary>One row of an input file: every key the job reads for a row, empty unless given.</summary>
+        public static string Row(string[] keys, params string[] given) =>
+            string.Concat(keys.Select(k => (given.FirstOrDefault(g => g.StartsWith(k + "=")) ?? k + "=") + "\n"));
+
         /// <summary>Sends a two-row prescription (job 11) and returns its codAutenticazione.</summary>
         public static string Prescribe(string nre)
         {
             string[] rowKeys = { "CodProdPrest", "DescrProdPrest", "CodGruppoEquival", "DescrGruppoEquival", "TestoLibero", "DescrTestoLiberoNote", "NonSost", "MotivazNote", "CodMotivazione", "NotaProd", "Quantita", "Prescrizione1", "Prescrizione2", "CodCatalogoPrescr", "TipoAccesso", "NumeroNota", "CondErogabilita", "ApproprPrescrittiva", "Patologia" };
-            string Row(string cod, string descr, string qty) => string.Concat(rowKeys.Select(k => k + "=" + (k == "CodProdPrest" ? cod : k == "DescrProdPrest" ? descr : k == "Quantita" ? qty : "") + "\n"));
             var output = Job(11, "[Ricetta]\nPinCode=12345678\nCfMedico1=" + Medico + "\nCodRegione=110\nNre=" + nre + "\nTipoRic=ER\nCodiceAss=" + Assistito
-                + "\nCognNome=ROSSI MARIO\nTipoPrescrizione=P\nDataCompilazione=2026-12-10 09:30:00\n[Riga1]\n" + Row("89.7", "VISITA GENERALE", "1") + "[Riga2]\n" + Row("88.01", "ECOGRAFIA", "2"));
+                + "\nCognNome=ROSSI MARIO\nTipoPrescrizione=P\nDataCompilazione=2026-12-10 09:30:00\n[Riga1]\n" + Row(rowKeys, "CodProdPrest=89.7", "DescrProdPrest=VISITA GENERALE", "Quantita=1")
+                + "[Riga2]\n" + Row(rowKeys, "CodProdPrest=88.01", "DescrProdPrest=ECOGRAFIA", "Quantita=2"));
             return output["11"]["CodAutenticazione"];
         }
 

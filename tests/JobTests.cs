@@ -88,8 +88,7 @@ namespace CallWS.Tests
         static string Dispense(string nre)
         {
             string[] rowKeys = { "CodProdPrest", "CodGruppoEquival", "DescrTestoLiberoNote", "CodProdPrestErog", "DescrProdPrestErog", "FlagErog", "MotivazSostProd", "Targa", "DichTargaDoppia", "CodBranca", "TipoErogazioneFarm", "Prezzo", "TicketConfezione", "DiffGenerico", "QuantitaErogata", "DataIniErog", "DataFineErog", "PrezzoRimborso", "OnereProd", "ScontoSSN", "ExtraScontoIndustria", "ExtraScontoPayback", "ExtraScontoDL31052010", "CodPresidio", "CodReparto", "CodCatalogoPrescr", "CodCatalogoErog", "GaranziaTempiMax", "DataPrenotazione", "DispFust1", "DispFust2", "DispFust3" };
-            string row = string.Concat(System.Linq.Enumerable.Select(rowKeys, k => k + "=" + (k == "CodProdPrest" ? "88.01" : k == "QuantitaErogata" ? "2" : "") + "\n"));
-            return Dispensing(nre, "TipoOperazione=1\nDataSpedizione=2026-12-11\n[Riga]\n" + row);
+            return Dispensing(nre, "TipoOperazione=1\nDataSpedizione=2026-12-11\n[Riga]\n" + Row(rowKeys, "CodProdPrest=88.01", "QuantitaErogata=2"));
         }
 
         [Fact]
