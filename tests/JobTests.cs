@@ -70,6 +70,10 @@ namespace CallWS.Tests
             Assert.Matches("^[0-9A-F]{16}$", output["1"]["CodAutenticazioneErogatore"]);
             Assert.Equal(Assistito, output["1"]["CodiceAss"]);
             Assert.Equal("89.7", output["DETTAGLIO0"]["CodProdPrest"]);
+
+            var blankPin = Job(1, Dispensing(nre, "TipoOperazione=0\n").Replace("PinCode=12345678", "PinCode="));
+            Assert.Equal("E' necessario inserire un certificato e un codice PIN", blankPin["BLOCCO"]["Messaggio"]);
+            Assert.Equal(new[] { "BLOCCO", "Informazioni sulla Libreria WSLib.dll" }, blankPin.Keys);
         }
 
         [Fact]
@@ -97,6 +101,8 @@ namespace CallWS.Tests
             string nre = NewNre();
             Prescribe(nre);
             TakeInCharge(nre);
+            var rowKeyMissing = Job(3, Dispense(nre).Replace("DichTargaDoppia=\n", ""));
+            Assert.Equal(new[] { "BLOCCO", "Informazioni sulla Libreria WSLib.dll" }, rowKeyMissing.Keys);
             var output = Job(3, Dispense(nre));
             Assert.Equal(nre, output["3"]["Nre"]);
             Assert.Equal("0000", output["3"]["CodEsitoInserimento"]);

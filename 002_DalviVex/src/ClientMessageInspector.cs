@@ -31,7 +31,7 @@ namespace DalviVex
             samlXML.LoadXml(samlXmlString);
             if (DEBUG)
             {
-                samlXML.Save(Path.Combine(INIBasePath, "H:\\SAML20Assertion.xml"));
+                samlXML.Save(Path.Combine(INIBasePath, "SAML20Assertion.xml"));
             }
             return samlXML;
         }
@@ -68,7 +68,7 @@ namespace DalviVex
                     XmlDocument doc = new XmlDocument();
                     doc.PreserveWhitespace = true;
                     doc.LoadXml(sRequest);
-                    doc.Save(Path.Combine(INIBasePath, "H:\\Temp.xml"));
+                    doc.Save(Path.Combine(INIBasePath, "Temp.xml"));
                 }
             }
             // No correlation state is passed on, and AfterReceiveReply does nothing.

@@ -310,8 +310,8 @@ namespace DalviVex
             outini.deleteFile();
 
             IniFile ini;
-            // Only failures while opening the input file are caught here. Exceptions from the
-            // reads and encryption below are outside any try and go out to the caller.
+            // Failures while opening the input file are caught here. Exceptions from the reads and
+            // encryption below are caught with the call's own, and written as BLOCCO.
             try { ini = new IniFile(Path.Combine(INIBasePath ?? "", "WsLibInput.ini")); }
             catch
             {
@@ -320,34 +320,34 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
-            string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
-            string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
-            string pwd = ini.IniReadWithoutSections("Pwd");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
-
-            VisualizzaErogatoRicevuta ricevuta = new VisualizzaErogatoRicevuta();
-            VisualizzaErogatoRichiesta richiesta = new VisualizzaErogatoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
-            richiesta.codiceAslErogatore = codiceAslErogatore;
-            richiesta.codiceSsaErogatore = codiceSsaErogatore;
-            richiesta.pwd = pwd;
-            richiesta.nre = nre;
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.tipoOperazione = tipoOperazione;
-
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
+                string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
+                string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
+                string pwd = ini.IniReadWithoutSections("Pwd");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
+
+                VisualizzaErogatoRicevuta ricevuta = new VisualizzaErogatoRicevuta();
+                VisualizzaErogatoRichiesta richiesta = new VisualizzaErogatoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
+                richiesta.codiceAslErogatore = codiceAslErogatore;
+                richiesta.codiceSsaErogatore = codiceSsaErogatore;
+                richiesta.pwd = pwd;
+                richiesta.nre = nre;
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.tipoOperazione = tipoOperazione;
+
                 // "sartest" is used for the test environment and "sar" for production; the path
                 // after it names the service.
                 demVisualizzaErogatoPortTypeClient wsService = new demVisualizzaErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demVisualizzaErogato"));
@@ -480,142 +480,141 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            bool isSpecialistica = true;
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
-            string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
-            string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
-            string pwd = ini.IniReadWithoutSections("Pwd");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
-            string prescrizioneFruita = ini.IniReadWithoutSections("PrescrizioneFruita");
-            string tipoErogazioneSpec = ini.IniReadWithoutSections("TipoErogazioneSpec");
-            // Ticket, QuotaFissa, Franchigia and GalDirChiamAltro default to "0" when the key is
-            // missing.
-            string ticket = ini.IniReadWithoutSections("Ticket", "0");
-            string quotaFissa = ini.IniReadWithoutSections("QuotaFissa", "0");
-            string franchigia = ini.IniReadWithoutSections("Franchigia", "0");
-            string galDirChiamAltro = ini.IniReadWithoutSections("GalDirChiamAltro", "0");
-            string reddito = ini.IniReadWithoutSections("Reddito");
-            string dataSpedizione = ini.IniReadWithoutSections("DataSpedizione");
-            string dispRic1 = ini.IniReadWithoutSections("DispRic1");
-            string dispRic2 = ini.IniReadWithoutSections("DispRic2");
-            string dispRic3 = ini.IniReadWithoutSections("DispRic3");
-            // These lists are parallel: row i takes element i of each one. CodProdPrest sets the
-            // row count.
-            string[] codProdPrest = ini.IniReadWithoutSectionsMultiple("CodProdPrest");
-            string[] codGruppoEquival = ini.IniReadWithoutSectionsMultiple("CodGruppoEquival");
-            string[] descrTestoLiberoNote = ini.IniReadWithoutSectionsMultiple("DescrTestoLiberoNote");
-            string[] codProdPrestErog = ini.IniReadWithoutSectionsMultiple("CodProdPrestErog");
-            string[] descrProdPrestErog = ini.IniReadWithoutSectionsMultiple("DescrProdPrestErog");
-            string[] flagErog = ini.IniReadWithoutSectionsMultiple("FlagErog");
-            string[] motivazSostProd = ini.IniReadWithoutSectionsMultiple("MotivazSostProd");
-            string[] targa = ini.IniReadWithoutSectionsMultiple("Targa");
-            string[] dichTargaDoppia = ini.IniReadWithoutSectionsMultiple("DichTargaDoppia"); 
-            string[] codBranca = ini.IniReadWithoutSectionsMultiple("CodBranca");
-            string[] tipoErogazioneFarm = ini.IniReadWithoutSectionsMultiple("TipoErogazioneFarm");
-            string[] prezzo = ini.IniReadWithoutSectionsMultiple("Prezzo");
-            string[] ticketConfezione = ini.IniReadWithoutSectionsMultiple("TicketConfezione");
-            string[] diffGenerico = ini.IniReadWithoutSectionsMultiple("DiffGenerico");
-            string[] quantitaErogata = ini.IniReadWithoutSectionsMultiple("QuantitaErogata");
-            string[] dataIniErog = ini.IniReadWithoutSectionsMultiple("DataIniErog");
-            string[] dataFineErog = ini.IniReadWithoutSectionsMultiple("DataFineErog");
-            string[] prezzoRimborso = ini.IniReadWithoutSectionsMultiple("PrezzoRimborso");
-            string[] onereProd = ini.IniReadWithoutSectionsMultiple("OnereProd");
-            string[] scontoSSN = ini.IniReadWithoutSectionsMultiple("ScontoSSN");
-            string[] extraScontoIndustria = ini.IniReadWithoutSectionsMultiple("ExtraScontoIndustria");
-            string[] extraScontoPayback = ini.IniReadWithoutSectionsMultiple("ExtraScontoPayback");
-            string[] extraScontoDL31052010 = ini.IniReadWithoutSectionsMultiple("ExtraScontoDL31052010");
-            string[] codPresidio = ini.IniReadWithoutSectionsMultiple("CodPresidio");
-            string[] codReparto = ini.IniReadWithoutSectionsMultiple("CodReparto");
-            string[] codCatalogoPrescr = ini.IniReadWithoutSectionsMultiple("CodCatalogoPrescr");
-            string[] codCatalogoErog = ini.IniReadWithoutSectionsMultiple("CodCatalogoErog");
-            string[] garanziaTempiMax = ini.IniReadWithoutSectionsMultiple("GaranziaTempiMax");
-            string[] dataPrenotazione = ini.IniReadWithoutSectionsMultiple("DataPrenotazione");
-            string[] dispFust1 = ini.IniReadWithoutSectionsMultiple("DispFust1");
-            string[] dispFust2 = ini.IniReadWithoutSectionsMultiple("DispFust2");
-            string[] dispFust3 = ini.IniReadWithoutSectionsMultiple("DispFust3");
-
-            InvioErogatoRicevuta ricevuta = new InvioErogatoRicevuta();
-            InvioErogatoRichiesta richiesta = new InvioErogatoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
-            richiesta.codiceAslErogatore = codiceAslErogatore;
-            richiesta.codiceSsaErogatore = codiceSsaErogatore;
-            richiesta.pwd = pwd;
-            richiesta.nre = nre;
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.tipoOperazione = tipoOperazione;
-            richiesta.dataSpedizione = dataSpedizione;
-            richiesta.dispRic1 = dispRic1;
-            richiesta.dispRic2 = dispRic2;
-            richiesta.dispRic3 = dispRic3;
-            richiesta.franchigia = franchigia;
-            richiesta.galDirChiamAltro = galDirChiamAltro;
-            richiesta.prescrizioneFruita = prescrizioneFruita;
-            richiesta.quotaFissa = quotaFissa;
-            richiesta.reddito = reddito;
-            if (!isSpecialistica)
-                richiesta.ticket = ticket;
-            richiesta.tipoErogazioneSpec = tipoErogazioneSpec;
-            // Every list used in the rows must have at least as many entries as CodProdPrest. This
-            // loop runs before the try, so a shorter or missing list throws out to the caller
-            // instead of writing BLOCCO.
-            if (codProdPrest != null && codProdPrest.Count() > 0) {
-            richiesta.ElencoDettagliPrescrInviiErogato = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType[codProdPrest.Count()];
-            for (int i = 0; i < codProdPrest.Count(); i++)
-                {
-                    richiesta.ElencoDettagliPrescrInviiErogato[i] = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType();
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].codBranca = codBranca[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].codCatalogoPrescr = codCatalogoPrescr[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].codProdPrest = codProdPrest[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].codProdPrestErog = codProdPrestErog[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dataFineErog = dataFineErog[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dataIniErog = dataIniErog[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].descrProdPrestErog = descrProdPrestErog[i];
-                    if (isSpecialistica)
-                    {
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].codPresidio = codPresidio[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].descrTestoLiberoNote = descrTestoLiberoNote[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].prezzoRimborso = prezzoRimborso[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].codReparto = codReparto[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].codCatalogoErog = codCatalogoErog[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].garanziaTempiMax = garanziaTempiMax[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].dataPrenotazione = dataPrenotazione[i];
-                    }
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dichTargaDoppia = dichTargaDoppia[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust1 = dispFust1[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust2 = dispFust2[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust3 = dispFust3[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].flagErog = flagErog[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].prezzo = prezzo[i];
-                    richiesta.ElencoDettagliPrescrInviiErogato[i].quantitaErogata = quantitaErogata[i];
-                    if (!isSpecialistica)
-                    {
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].codGruppoEquival = codGruppoEquival[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].motivazSostProd = motivazSostProd[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].targa = targa[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].tipoErogazioneFarm = tipoErogazioneFarm[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].ticketConfezione = ticketConfezione[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].diffGenerico = diffGenerico[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].onereProd = onereProd[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].scontoSSN = scontoSSN[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoIndustria = extraScontoIndustria[i]; 
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoDL31052010 = extraScontoDL31052010[i];
-                        richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoPayback = extraScontoPayback[i];
-                    }
-                }
-            }
-
             try
             {
+                // input
+                bool isSpecialistica = true;
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
+                string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
+                string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
+                string pwd = ini.IniReadWithoutSections("Pwd");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
+                string prescrizioneFruita = ini.IniReadWithoutSections("PrescrizioneFruita");
+                string tipoErogazioneSpec = ini.IniReadWithoutSections("TipoErogazioneSpec");
+                // Ticket, QuotaFissa, Franchigia and GalDirChiamAltro default to "0" when the key is
+                // missing.
+                string ticket = ini.IniReadWithoutSections("Ticket", "0");
+                string quotaFissa = ini.IniReadWithoutSections("QuotaFissa", "0");
+                string franchigia = ini.IniReadWithoutSections("Franchigia", "0");
+                string galDirChiamAltro = ini.IniReadWithoutSections("GalDirChiamAltro", "0");
+                string reddito = ini.IniReadWithoutSections("Reddito");
+                string dataSpedizione = ini.IniReadWithoutSections("DataSpedizione");
+                string dispRic1 = ini.IniReadWithoutSections("DispRic1");
+                string dispRic2 = ini.IniReadWithoutSections("DispRic2");
+                string dispRic3 = ini.IniReadWithoutSections("DispRic3");
+                // These lists are parallel: row i takes element i of each one. CodProdPrest sets the
+                // row count.
+                string[] codProdPrest = ini.IniReadWithoutSectionsMultiple("CodProdPrest");
+                string[] codGruppoEquival = ini.IniReadWithoutSectionsMultiple("CodGruppoEquival");
+                string[] descrTestoLiberoNote = ini.IniReadWithoutSectionsMultiple("DescrTestoLiberoNote");
+                string[] codProdPrestErog = ini.IniReadWithoutSectionsMultiple("CodProdPrestErog");
+                string[] descrProdPrestErog = ini.IniReadWithoutSectionsMultiple("DescrProdPrestErog");
+                string[] flagErog = ini.IniReadWithoutSectionsMultiple("FlagErog");
+                string[] motivazSostProd = ini.IniReadWithoutSectionsMultiple("MotivazSostProd");
+                string[] targa = ini.IniReadWithoutSectionsMultiple("Targa");
+                string[] dichTargaDoppia = ini.IniReadWithoutSectionsMultiple("DichTargaDoppia"); 
+                string[] codBranca = ini.IniReadWithoutSectionsMultiple("CodBranca");
+                string[] tipoErogazioneFarm = ini.IniReadWithoutSectionsMultiple("TipoErogazioneFarm");
+                string[] prezzo = ini.IniReadWithoutSectionsMultiple("Prezzo");
+                string[] ticketConfezione = ini.IniReadWithoutSectionsMultiple("TicketConfezione");
+                string[] diffGenerico = ini.IniReadWithoutSectionsMultiple("DiffGenerico");
+                string[] quantitaErogata = ini.IniReadWithoutSectionsMultiple("QuantitaErogata");
+                string[] dataIniErog = ini.IniReadWithoutSectionsMultiple("DataIniErog");
+                string[] dataFineErog = ini.IniReadWithoutSectionsMultiple("DataFineErog");
+                string[] prezzoRimborso = ini.IniReadWithoutSectionsMultiple("PrezzoRimborso");
+                string[] onereProd = ini.IniReadWithoutSectionsMultiple("OnereProd");
+                string[] scontoSSN = ini.IniReadWithoutSectionsMultiple("ScontoSSN");
+                string[] extraScontoIndustria = ini.IniReadWithoutSectionsMultiple("ExtraScontoIndustria");
+                string[] extraScontoPayback = ini.IniReadWithoutSectionsMultiple("ExtraScontoPayback");
+                string[] extraScontoDL31052010 = ini.IniReadWithoutSectionsMultiple("ExtraScontoDL31052010");
+                string[] codPresidio = ini.IniReadWithoutSectionsMultiple("CodPresidio");
+                string[] codReparto = ini.IniReadWithoutSectionsMultiple("CodReparto");
+                string[] codCatalogoPrescr = ini.IniReadWithoutSectionsMultiple("CodCatalogoPrescr");
+                string[] codCatalogoErog = ini.IniReadWithoutSectionsMultiple("CodCatalogoErog");
+                string[] garanziaTempiMax = ini.IniReadWithoutSectionsMultiple("GaranziaTempiMax");
+                string[] dataPrenotazione = ini.IniReadWithoutSectionsMultiple("DataPrenotazione");
+                string[] dispFust1 = ini.IniReadWithoutSectionsMultiple("DispFust1");
+                string[] dispFust2 = ini.IniReadWithoutSectionsMultiple("DispFust2");
+                string[] dispFust3 = ini.IniReadWithoutSectionsMultiple("DispFust3");
+
+                InvioErogatoRicevuta ricevuta = new InvioErogatoRicevuta();
+                InvioErogatoRichiesta richiesta = new InvioErogatoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
+                richiesta.codiceAslErogatore = codiceAslErogatore;
+                richiesta.codiceSsaErogatore = codiceSsaErogatore;
+                richiesta.pwd = pwd;
+                richiesta.nre = nre;
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.tipoOperazione = tipoOperazione;
+                richiesta.dataSpedizione = dataSpedizione;
+                richiesta.dispRic1 = dispRic1;
+                richiesta.dispRic2 = dispRic2;
+                richiesta.dispRic3 = dispRic3;
+                richiesta.franchigia = franchigia;
+                richiesta.galDirChiamAltro = galDirChiamAltro;
+                richiesta.prescrizioneFruita = prescrizioneFruita;
+                richiesta.quotaFissa = quotaFissa;
+                richiesta.reddito = reddito;
+                if (!isSpecialistica)
+                    richiesta.ticket = ticket;
+                richiesta.tipoErogazioneSpec = tipoErogazioneSpec;
+                // Every list used in the rows must have at least as many entries as CodProdPrest. A
+                // shorter or missing list throws here, and BLOCCO is written.
+                if (codProdPrest != null && codProdPrest.Count() > 0) {
+                richiesta.ElencoDettagliPrescrInviiErogato = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType[codProdPrest.Count()];
+                for (int i = 0; i < codProdPrest.Count(); i++)
+                    {
+                        richiesta.ElencoDettagliPrescrInviiErogato[i] = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType();
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].codBranca = codBranca[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].codCatalogoPrescr = codCatalogoPrescr[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].codProdPrest = codProdPrest[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].codProdPrestErog = codProdPrestErog[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dataFineErog = dataFineErog[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dataIniErog = dataIniErog[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].descrProdPrestErog = descrProdPrestErog[i];
+                        if (isSpecialistica)
+                        {
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].codPresidio = codPresidio[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].descrTestoLiberoNote = descrTestoLiberoNote[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].prezzoRimborso = prezzoRimborso[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].codReparto = codReparto[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].codCatalogoErog = codCatalogoErog[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].garanziaTempiMax = garanziaTempiMax[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].dataPrenotazione = dataPrenotazione[i];
+                        }
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dichTargaDoppia = dichTargaDoppia[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust1 = dispFust1[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust2 = dispFust2[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].dispFust3 = dispFust3[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].flagErog = flagErog[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].prezzo = prezzo[i];
+                        richiesta.ElencoDettagliPrescrInviiErogato[i].quantitaErogata = quantitaErogata[i];
+                        if (!isSpecialistica)
+                        {
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].codGruppoEquival = codGruppoEquival[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].motivazSostProd = motivazSostProd[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].targa = targa[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].tipoErogazioneFarm = tipoErogazioneFarm[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].ticketConfezione = ticketConfezione[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].diffGenerico = diffGenerico[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].onereProd = onereProd[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].scontoSSN = scontoSSN[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoIndustria = extraScontoIndustria[i]; 
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoDL31052010 = extraScontoDL31052010[i];
+                            richiesta.ElencoDettagliPrescrInviiErogato[i].extraScontoPayback = extraScontoPayback[i];
+                        }
+                    }
+                }
+
                 demInvioErogatoPortTypeClient wsService = new demInvioErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInvioErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -672,34 +671,34 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
-            string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
-            string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
-            string pwd = ini.IniReadWithoutSections("Pwd");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string codAnnullamento = ini.IniReadWithoutSections("CodiceAnnullamento");
-
-            AnnullaErogatoRicevuta ricevuta = new AnnullaErogatoRicevuta();
-            AnnullaErogatoRichiesta richiesta = new AnnullaErogatoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
-            richiesta.codiceAslErogatore = codiceAslErogatore;
-            richiesta.codiceSsaErogatore = codiceSsaErogatore;
-            richiesta.pwd = pwd;
-            richiesta.nre = nre;
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.codAnnullamento = codAnnullamento;
-
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
+                string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
+                string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
+                string pwd = ini.IniReadWithoutSections("Pwd");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string codAnnullamento = ini.IniReadWithoutSections("CodiceAnnullamento");
+
+                AnnullaErogatoRicevuta ricevuta = new AnnullaErogatoRicevuta();
+                AnnullaErogatoRichiesta richiesta = new AnnullaErogatoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
+                richiesta.codiceAslErogatore = codiceAslErogatore;
+                richiesta.codiceSsaErogatore = codiceSsaErogatore;
+                richiesta.pwd = pwd;
+                richiesta.nre = nre;
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.codAnnullamento = codAnnullamento;
+
                 demAnnullaErogatoPortTypeClient wsService = new demAnnullaErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demAnnullaErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -760,34 +759,34 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
-            string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
-            string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
-            string pwd = ini.IniReadWithoutSections("Pwd");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
-
-            VisualizzaErogatoRicevuta ricevuta = new VisualizzaErogatoRicevuta();
-            VisualizzaErogatoRichiesta richiesta = new VisualizzaErogatoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
-            richiesta.codiceAslErogatore = codiceAslErogatore;
-            richiesta.codiceSsaErogatore = codiceSsaErogatore;
-            richiesta.pwd = pwd;
-            richiesta.nre = nre;
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.tipoOperazione = tipoOperazione;
-
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
+                string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
+                string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
+                string pwd = ini.IniReadWithoutSections("Pwd");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
+
+                VisualizzaErogatoRicevuta ricevuta = new VisualizzaErogatoRicevuta();
+                VisualizzaErogatoRichiesta richiesta = new VisualizzaErogatoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
+                richiesta.codiceAslErogatore = codiceAslErogatore;
+                richiesta.codiceSsaErogatore = codiceSsaErogatore;
+                richiesta.pwd = pwd;
+                richiesta.nre = nre;
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.tipoOperazione = tipoOperazione;
+
                 demVisualizzaErogatoPortTypeClient wsService = new demVisualizzaErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demVisualizzaErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -847,34 +846,34 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
-            string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
-            string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
-            string pwd = ini.IniReadWithoutSections("Pwd");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
-
-            SospendiErogatoRicevuta ricevuta = new SospendiErogatoRicevuta();
-            SospendiErogatoRichiesta richiesta = new SospendiErogatoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
-            richiesta.codiceAslErogatore = codiceAslErogatore;
-            richiesta.codiceSsaErogatore = codiceSsaErogatore;
-            richiesta.pwd = pwd;
-            richiesta.nre = nre;
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.tipoOperazione = tipoOperazione;
-
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string codiceRegioneErogatore = ini.IniReadWithoutSections("CodiceRegioneErogatore");
+                string codiceAslErogatore = ini.IniReadWithoutSections("CodiceAslErogatore");
+                string codiceSsaErogatore = ini.IniReadWithoutSections("CodiceSsaErogatore");
+                string pwd = ini.IniReadWithoutSections("Pwd");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string tipoOperazione = ini.IniReadWithoutSections("TipoOperazione");
+
+                SospendiErogatoRicevuta ricevuta = new SospendiErogatoRicevuta();
+                SospendiErogatoRichiesta richiesta = new SospendiErogatoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.codiceRegioneErogatore = codiceRegioneErogatore;
+                richiesta.codiceAslErogatore = codiceAslErogatore;
+                richiesta.codiceSsaErogatore = codiceSsaErogatore;
+                richiesta.pwd = pwd;
+                richiesta.nre = nre;
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.tipoOperazione = tipoOperazione;
+
                 demSospendiErogatoPortTypeClient wsService = new demSospendiErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demSospendiErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -930,22 +929,22 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfMedico = ini.IniReadWithoutSections("CfMedico");
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-
-            // Viewing a prescription needs only Nre, CfMedico and the encrypted PinCode. Results
-            // go in section "10".
-            VisualizzaPrescrittoRicevuta ricevuta = new VisualizzaPrescrittoRicevuta();
-            VisualizzaPrescrittoRichiesta richiesta = new VisualizzaPrescrittoRichiesta();
-            richiesta.cfMedico = cfMedico;
-            richiesta.nre = nre;
-            richiesta.pinCode = pinCode;
             try
             {
+                // input
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfMedico = ini.IniReadWithoutSections("CfMedico");
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+
+                // Viewing a prescription needs only Nre, CfMedico and the encrypted PinCode. Results
+                // go in section "10".
+                VisualizzaPrescrittoRicevuta ricevuta = new VisualizzaPrescrittoRicevuta();
+                VisualizzaPrescrittoRichiesta richiesta = new VisualizzaPrescrittoRichiesta();
+                richiesta.cfMedico = cfMedico;
+                richiesta.nre = nre;
+                richiesta.pinCode = pinCode;
                 demVisualizzaPrescrittoPortTypeClient wsService = new demVisualizzaPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demVisualizzaPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -1047,144 +1046,144 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string cfMedico1 = ini.IniReadWithoutSections("CfMedico1");
-            string cfMedico2 = ini.IniReadWithoutSections("CfMedico2");
-            string codRegione = ini.IniReadWithoutSections("CodRegione");
-            string codASLAo = ini.IniReadWithoutSections("CodASLAo");
-            string codStruttura = ini.IniReadWithoutSections("CodStruttura");
-            string codSpecializzazione = ini.IniReadWithoutSections("CodSpecializzazione");
-            string testata1 = ini.IniReadWithoutSections("Testata1");
-            string testata2 = ini.IniReadWithoutSections("Testata2");
-            string nre = ini.IniReadWithoutSections("Nre");
-            string tipoRic = ini.IniReadWithoutSections("TipoRic");
-            // CodiceAss follows the same rule as PinCode: values of 16 characters or fewer are
-            // encrypted before sending.
-            string codiceAss = ini.IniReadBase64("CodiceAss");
-            if (!IsBase64Encoded(codiceAss))
-                codiceAss = SignP7M(codiceAss, GetCertificateFromFile(null), true);
-            string cognNome = ini.IniReadWithoutSections("CognNome");
-            string indirizzo = ini.IniReadWithoutSections("Indirizzo");
-            string oscuramDati = ini.IniReadWithoutSections("OscuramDati");
-            string numTessSasn = ini.IniReadWithoutSections("NumTessSasn");
-            string socNavigaz = ini.IniReadWithoutSections("SocNavigaz");
-            string tipoPrescrizione = ini.IniReadWithoutSections("TipoPrescrizione");
-            string ricettaInterna = ini.IniReadWithoutSections("RicettaInterna");
-            string codEsenzione = ini.IniReadWithoutSections("CodEsenzione");
-            string nonEsente = ini.IniReadWithoutSections("NonEsente");
-            string reddito = ini.IniReadWithoutSections("Reddito");
-            string codDiagnosi = ini.IniReadWithoutSections("CodDiagnosi");
-            string descrizioneDiagnosi = ini.IniReadWithoutSections("DescrizioneDiagnosi");
-            string dataCompilazione = ini.IniReadWithoutSections("DataCompilazione");
-            string tipoVisita = ini.IniReadWithoutSections("TipoVisita");
-            string dispReg = ini.IniReadWithoutSections("DispReg");
-            string provAssistito = ini.IniReadWithoutSections("ProvAssistito");
-            string aslAssistito = ini.IniReadWithoutSections("AslAssistito");
-            string indicazionePrescr = ini.IniReadWithoutSections("IndicazionePrescr");
-            string altro = ini.IniReadWithoutSections("Altro");
-            string classePriorita = ini.IniReadWithoutSections("ClassePriorita");
-            string statoEstero = ini.IniReadWithoutSections("StatoEstero");
-            string istituzCompetente = ini.IniReadWithoutSections("IstituzCompetente");
-            string numIdentPers = ini.IniReadWithoutSections("NumIdentPers");
-            string numIdentTess = ini.IniReadWithoutSections("NumIdentTess");
-            string dataNascitaEstero = ini.IniReadWithoutSections("DataNascitaEstero");
-            string dataScadTessera = ini.IniReadWithoutSections("DataScadTessera"); 
-            string[] codProdPrest = ini.IniReadWithoutSectionsMultiple("CodProdPrest");
-            string[] descrProdPrest = ini.IniReadWithoutSectionsMultiple("DescrProdPrest");
-            string[] codGruppoEquival = ini.IniReadWithoutSectionsMultiple("CodGruppoEquival");
-            string[] descrGruppoEquival = ini.IniReadWithoutSectionsMultiple("DescrGruppoEquival");
-            string[] testoLibero = ini.IniReadWithoutSectionsMultiple("TestoLibero");
-            string[] descrTestoLiberoNote = ini.IniReadWithoutSectionsMultiple("DescrTestoLiberoNote");
-            string[] nonSost = ini.IniReadWithoutSectionsMultiple("NonSost");
-            string[] motivazNote = ini.IniReadWithoutSectionsMultiple("MotivazNote");
-            string[] codMotivazione = ini.IniReadWithoutSectionsMultiple("CodMotivazione");
-            string[] notaProd = ini.IniReadWithoutSectionsMultiple("NotaProd");
-            string[] quantita = ini.IniReadWithoutSectionsMultiple("Quantita");
-            string[] prescrizione1 = ini.IniReadWithoutSectionsMultiple("Prescrizione1");
-            string[] prescrizione2 = ini.IniReadWithoutSectionsMultiple("Prescrizione2");
-            string[] codCatalogoPrescr = ini.IniReadWithoutSectionsMultiple("CodCatalogoPrescr");
-            string[] tipoAccesso = ini.IniReadWithoutSectionsMultiple("TipoAccesso");
-            string[] numeroNota = ini.IniReadWithoutSectionsMultiple("NumeroNota");
-            string[] condErogabilita = ini.IniReadWithoutSectionsMultiple("CondErogabilita");
-            string[] approprPrescrittiva = ini.IniReadWithoutSectionsMultiple("ApproprPrescrittiva");
-            string[] patologia = ini.IniReadWithoutSectionsMultiple("Patologia");
-
-            InvioPrescrittoRicevuta ricevuta = new InvioPrescrittoRicevuta();
-            InvioPrescrittoRichiesta richiesta = new InvioPrescrittoRichiesta();
-
-            richiesta.pinCode = pinCode;
-            richiesta.altro = altro;
-            richiesta.aslAssistito = aslAssistito;
-            richiesta.cfMedico1 = cfMedico1;
-            richiesta.cfMedico2 = cfMedico2;
-            richiesta.classePriorita = classePriorita;
-            richiesta.codASLAo = codASLAo;
-            richiesta.codDiagnosi = codDiagnosi;
-            richiesta.codEsenzione = codEsenzione;
-            richiesta.codiceAss = codiceAss;
-            richiesta.codRegione = codRegione;
-            richiesta.codSpecializzazione = codSpecializzazione;
-            richiesta.codStruttura = codStruttura;
-            richiesta.cognNome = cognNome;
-            richiesta.dataCompilazione = dataCompilazione;
-            richiesta.dataNascitaEstero = dataNascitaEstero;
-            richiesta.dataScadTessera = dataScadTessera;
-            richiesta.descrizioneDiagnosi = descrizioneDiagnosi;
-            richiesta.dispReg = dispReg;
-            richiesta.indicazionePrescr = indicazionePrescr;
-            richiesta.indirizzo = indirizzo;
-            richiesta.istituzCompetente = istituzCompetente;
-            richiesta.nonEsente = nonEsente;
-            richiesta.nre = nre;
-            richiesta.numIdentPers = numIdentPers;
-            richiesta.numIdentTess = numIdentTess;
-            richiesta.numTessSasn = numTessSasn;
-            richiesta.oscuramDati = oscuramDati;
-            richiesta.pinCode = pinCode;
-            richiesta.provAssistito = provAssistito;
-            richiesta.reddito = reddito;
-            richiesta.ricettaInterna = ricettaInterna;
-            richiesta.socNavigaz = socNavigaz;
-            richiesta.statoEstero = statoEstero;
-            richiesta.testata1 = testata1;
-            richiesta.testata2 = testata2;
-            richiesta.tipoPrescrizione = tipoPrescrizione;
-            richiesta.tipoRic = tipoRic;
-            richiesta.tipoVisita = tipoVisita; 
-            // Every detail list must have at least as many entries as CodProdPrest. The loop runs
-            // outside the try, so a shorter list throws out to the caller.
-            if (codProdPrest != null && codProdPrest.Count() > 0)
-            {
-                richiesta.ElencoDettagliPrescrizioni = new InvioPrescrittoAI.dettaglioPrescrizioneType[codProdPrest.Count()];
-                for (int i = 0; i < codProdPrest.Count(); i++)
-                {
-                    richiesta.ElencoDettagliPrescrizioni[i] = new InvioPrescrittoAI.dettaglioPrescrizioneType();
-                    richiesta.ElencoDettagliPrescrizioni[i].approprPrescrittiva = approprPrescrittiva[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].codCatalogoPrescr = codCatalogoPrescr[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].codGruppoEquival = codGruppoEquival[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].codMotivazione = codMotivazione[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].codProdPrest = codProdPrest[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].condErogabilita = condErogabilita[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].descrGruppoEquival = descrGruppoEquival[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].descrProdPrest = descrProdPrest[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].descrTestoLiberoNote = descrTestoLiberoNote[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].motivazNote = motivazNote[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].nonSost = nonSost[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].notaProd = notaProd[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].numeroNota = numeroNota[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].patologia = patologia[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].prescrizione1 = prescrizione1[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].prescrizione2 = prescrizione2[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].quantita = quantita[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].testoLibero = testoLibero[i];
-                    richiesta.ElencoDettagliPrescrizioni[i].tipoAccesso = tipoAccesso[i];
-                }
-            }
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string cfMedico1 = ini.IniReadWithoutSections("CfMedico1");
+                string cfMedico2 = ini.IniReadWithoutSections("CfMedico2");
+                string codRegione = ini.IniReadWithoutSections("CodRegione");
+                string codASLAo = ini.IniReadWithoutSections("CodASLAo");
+                string codStruttura = ini.IniReadWithoutSections("CodStruttura");
+                string codSpecializzazione = ini.IniReadWithoutSections("CodSpecializzazione");
+                string testata1 = ini.IniReadWithoutSections("Testata1");
+                string testata2 = ini.IniReadWithoutSections("Testata2");
+                string nre = ini.IniReadWithoutSections("Nre");
+                string tipoRic = ini.IniReadWithoutSections("TipoRic");
+                // CodiceAss follows the same rule as PinCode: values of 16 characters or fewer are
+                // encrypted before sending.
+                string codiceAss = ini.IniReadBase64("CodiceAss");
+                if (!IsBase64Encoded(codiceAss))
+                    codiceAss = SignP7M(codiceAss, GetCertificateFromFile(null), true);
+                string cognNome = ini.IniReadWithoutSections("CognNome");
+                string indirizzo = ini.IniReadWithoutSections("Indirizzo");
+                string oscuramDati = ini.IniReadWithoutSections("OscuramDati");
+                string numTessSasn = ini.IniReadWithoutSections("NumTessSasn");
+                string socNavigaz = ini.IniReadWithoutSections("SocNavigaz");
+                string tipoPrescrizione = ini.IniReadWithoutSections("TipoPrescrizione");
+                string ricettaInterna = ini.IniReadWithoutSections("RicettaInterna");
+                string codEsenzione = ini.IniReadWithoutSections("CodEsenzione");
+                string nonEsente = ini.IniReadWithoutSections("NonEsente");
+                string reddito = ini.IniReadWithoutSections("Reddito");
+                string codDiagnosi = ini.IniReadWithoutSections("CodDiagnosi");
+                string descrizioneDiagnosi = ini.IniReadWithoutSections("DescrizioneDiagnosi");
+                string dataCompilazione = ini.IniReadWithoutSections("DataCompilazione");
+                string tipoVisita = ini.IniReadWithoutSections("TipoVisita");
+                string dispReg = ini.IniReadWithoutSections("DispReg");
+                string provAssistito = ini.IniReadWithoutSections("ProvAssistito");
+                string aslAssistito = ini.IniReadWithoutSections("AslAssistito");
+                string indicazionePrescr = ini.IniReadWithoutSections("IndicazionePrescr");
+                string altro = ini.IniReadWithoutSections("Altro");
+                string classePriorita = ini.IniReadWithoutSections("ClassePriorita");
+                string statoEstero = ini.IniReadWithoutSections("StatoEstero");
+                string istituzCompetente = ini.IniReadWithoutSections("IstituzCompetente");
+                string numIdentPers = ini.IniReadWithoutSections("NumIdentPers");
+                string numIdentTess = ini.IniReadWithoutSections("NumIdentTess");
+                string dataNascitaEstero = ini.IniReadWithoutSections("DataNascitaEstero");
+                string dataScadTessera = ini.IniReadWithoutSections("DataScadTessera"); 
+                string[] codProdPrest = ini.IniReadWithoutSectionsMultiple("CodProdPrest");
+                string[] descrProdPrest = ini.IniReadWithoutSectionsMultiple("DescrProdPrest");
+                string[] codGruppoEquival = ini.IniReadWithoutSectionsMultiple("CodGruppoEquival");
+                string[] descrGruppoEquival = ini.IniReadWithoutSectionsMultiple("DescrGruppoEquival");
+                string[] testoLibero = ini.IniReadWithoutSectionsMultiple("TestoLibero");
+                string[] descrTestoLiberoNote = ini.IniReadWithoutSectionsMultiple("DescrTestoLiberoNote");
+                string[] nonSost = ini.IniReadWithoutSectionsMultiple("NonSost");
+                string[] motivazNote = ini.IniReadWithoutSectionsMultiple("MotivazNote");
+                string[] codMotivazione = ini.IniReadWithoutSectionsMultiple("CodMotivazione");
+                string[] notaProd = ini.IniReadWithoutSectionsMultiple("NotaProd");
+                string[] quantita = ini.IniReadWithoutSectionsMultiple("Quantita");
+                string[] prescrizione1 = ini.IniReadWithoutSectionsMultiple("Prescrizione1");
+                string[] prescrizione2 = ini.IniReadWithoutSectionsMultiple("Prescrizione2");
+                string[] codCatalogoPrescr = ini.IniReadWithoutSectionsMultiple("CodCatalogoPrescr");
+                string[] tipoAccesso = ini.IniReadWithoutSectionsMultiple("TipoAccesso");
+                string[] numeroNota = ini.IniReadWithoutSectionsMultiple("NumeroNota");
+                string[] condErogabilita = ini.IniReadWithoutSectionsMultiple("CondErogabilita");
+                string[] approprPrescrittiva = ini.IniReadWithoutSectionsMultiple("ApproprPrescrittiva");
+                string[] patologia = ini.IniReadWithoutSectionsMultiple("Patologia");
+
+                InvioPrescrittoRicevuta ricevuta = new InvioPrescrittoRicevuta();
+                InvioPrescrittoRichiesta richiesta = new InvioPrescrittoRichiesta();
+
+                richiesta.pinCode = pinCode;
+                richiesta.altro = altro;
+                richiesta.aslAssistito = aslAssistito;
+                richiesta.cfMedico1 = cfMedico1;
+                richiesta.cfMedico2 = cfMedico2;
+                richiesta.classePriorita = classePriorita;
+                richiesta.codASLAo = codASLAo;
+                richiesta.codDiagnosi = codDiagnosi;
+                richiesta.codEsenzione = codEsenzione;
+                richiesta.codiceAss = codiceAss;
+                richiesta.codRegione = codRegione;
+                richiesta.codSpecializzazione = codSpecializzazione;
+                richiesta.codStruttura = codStruttura;
+                richiesta.cognNome = cognNome;
+                richiesta.dataCompilazione = dataCompilazione;
+                richiesta.dataNascitaEstero = dataNascitaEstero;
+                richiesta.dataScadTessera = dataScadTessera;
+                richiesta.descrizioneDiagnosi = descrizioneDiagnosi;
+                richiesta.dispReg = dispReg;
+                richiesta.indicazionePrescr = indicazionePrescr;
+                richiesta.indirizzo = indirizzo;
+                richiesta.istituzCompetente = istituzCompetente;
+                richiesta.nonEsente = nonEsente;
+                richiesta.nre = nre;
+                richiesta.numIdentPers = numIdentPers;
+                richiesta.numIdentTess = numIdentTess;
+                richiesta.numTessSasn = numTessSasn;
+                richiesta.oscuramDati = oscuramDati;
+                richiesta.pinCode = pinCode;
+                richiesta.provAssistito = provAssistito;
+                richiesta.reddito = reddito;
+                richiesta.ricettaInterna = ricettaInterna;
+                richiesta.socNavigaz = socNavigaz;
+                richiesta.statoEstero = statoEstero;
+                richiesta.testata1 = testata1;
+                richiesta.testata2 = testata2;
+                richiesta.tipoPrescrizione = tipoPrescrizione;
+                richiesta.tipoRic = tipoRic;
+                richiesta.tipoVisita = tipoVisita; 
+                // Every detail list must have at least as many entries as CodProdPrest. A shorter
+                // list throws here, and BLOCCO is written.
+                if (codProdPrest != null && codProdPrest.Count() > 0)
+                {
+                    richiesta.ElencoDettagliPrescrizioni = new InvioPrescrittoAI.dettaglioPrescrizioneType[codProdPrest.Count()];
+                    for (int i = 0; i < codProdPrest.Count(); i++)
+                    {
+                        richiesta.ElencoDettagliPrescrizioni[i] = new InvioPrescrittoAI.dettaglioPrescrizioneType();
+                        richiesta.ElencoDettagliPrescrizioni[i].approprPrescrittiva = approprPrescrittiva[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].codCatalogoPrescr = codCatalogoPrescr[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].codGruppoEquival = codGruppoEquival[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].codMotivazione = codMotivazione[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].codProdPrest = codProdPrest[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].condErogabilita = condErogabilita[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].descrGruppoEquival = descrGruppoEquival[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].descrProdPrest = descrProdPrest[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].descrTestoLiberoNote = descrTestoLiberoNote[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].motivazNote = motivazNote[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].nonSost = nonSost[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].notaProd = notaProd[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].numeroNota = numeroNota[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].patologia = patologia[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].prescrizione1 = prescrizione1[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].prescrizione2 = prescrizione2[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].quantita = quantita[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].testoLibero = testoLibero[i];
+                        richiesta.ElencoDettagliPrescrizioni[i].tipoAccesso = tipoAccesso[i];
+                    }
+                }
                 demInvioPrescrittoPortTypeClient wsService = new demInvioPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInvioPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -1228,20 +1227,20 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string nre = ini.IniReadWithoutSections("Nre");
-            string cfMedico = ini.IniReadWithoutSections("CfMedico");
-
-            AnnullaPrescrittoRicevuta ricevuta = new AnnullaPrescrittoRicevuta();
-            AnnullaPrescrittoRichiesta richiesta = new AnnullaPrescrittoRichiesta();
-            richiesta.pinCode = pinCode;
-            richiesta.cfMedico = cfMedico;
-            richiesta.nre = nre;
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string nre = ini.IniReadWithoutSections("Nre");
+                string cfMedico = ini.IniReadWithoutSections("CfMedico");
+
+                AnnullaPrescrittoRicevuta ricevuta = new AnnullaPrescrittoRicevuta();
+                AnnullaPrescrittoRichiesta richiesta = new AnnullaPrescrittoRichiesta();
+                richiesta.pinCode = pinCode;
+                richiesta.cfMedico = cfMedico;
+                richiesta.nre = nre;
                 demAnnullaPrescrittoPortTypeClient wsService = new demAnnullaPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demAnnullaPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
@@ -1283,34 +1282,34 @@ namespace DalviVex
                 return;
             }
 
-            // input
-            string pinCode = ini.IniReadBase64("PinCode");
-            if (!IsBase64Encoded(pinCode))
-                pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
-            string nre = ini.IniReadWithoutSections("Nre");
-            string codLotto = ini.IniReadWithoutSections("CodLotto");
-            string cfAssistito = ini.IniReadBase64("CfAssistito");
-            if (!IsBase64Encoded(cfAssistito))
-                cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
-            string cfMedico = ini.IniReadWithoutSections("CfMedico");
-            string codRegione = ini.IniReadWithoutSections("CodRegione");
-            string tipoPrescr = ini.IniReadWithoutSections("TipoPrescr");
-            string dataCompilazioneRicettaDal = ini.IniReadWithoutSections("DataCompilazioneRicettaDal");
-            string dataCompilazioneRicettaAl = ini.IniReadWithoutSections("DataCompilazioneRicettaAl");
-
-            InterrogaNreUtilRicevuta ricevuta = new DalviVex.InterrogaNreUtilizzati.InterrogaNreUtilRicevuta();
-            InterrogaNreUtilRichiesta richiesta = new InterrogaNreUtilRichiesta();
-            richiesta.cfAssistito = cfAssistito;
-            richiesta.cfMedico = cfMedico;
-            richiesta.codLotto = codLotto;
-            richiesta.codRegione = codRegione;
-            richiesta.dataCompilazioneRicettaAl = dataCompilazioneRicettaAl;
-            richiesta.dataCompilazioneRicettaDal = dataCompilazioneRicettaDal;
-            richiesta.nre = nre;
-            richiesta.pinCode = pinCode;
-            richiesta.tipoPrescr = tipoPrescr;
             try
             {
+                // input
+                string pinCode = ini.IniReadBase64("PinCode");
+                if (!IsBase64Encoded(pinCode))
+                    pinCode = SignP7M(pinCode, GetCertificateFromFile(null), true);
+                string nre = ini.IniReadWithoutSections("Nre");
+                string codLotto = ini.IniReadWithoutSections("CodLotto");
+                string cfAssistito = ini.IniReadBase64("CfAssistito");
+                if (!IsBase64Encoded(cfAssistito))
+                    cfAssistito = SignP7M(cfAssistito, GetCertificateFromFile(null), true);
+                string cfMedico = ini.IniReadWithoutSections("CfMedico");
+                string codRegione = ini.IniReadWithoutSections("CodRegione");
+                string tipoPrescr = ini.IniReadWithoutSections("TipoPrescr");
+                string dataCompilazioneRicettaDal = ini.IniReadWithoutSections("DataCompilazioneRicettaDal");
+                string dataCompilazioneRicettaAl = ini.IniReadWithoutSections("DataCompilazioneRicettaAl");
+
+                InterrogaNreUtilRicevuta ricevuta = new DalviVex.InterrogaNreUtilizzati.InterrogaNreUtilRicevuta();
+                InterrogaNreUtilRichiesta richiesta = new InterrogaNreUtilRichiesta();
+                richiesta.cfAssistito = cfAssistito;
+                richiesta.cfMedico = cfMedico;
+                richiesta.codLotto = codLotto;
+                richiesta.codRegione = codRegione;
+                richiesta.dataCompilazioneRicettaAl = dataCompilazioneRicettaAl;
+                richiesta.dataCompilazioneRicettaDal = dataCompilazioneRicettaDal;
+                richiesta.nre = nre;
+                richiesta.pinCode = pinCode;
+                richiesta.tipoPrescr = tipoPrescr;
                 // This endpoint path ends in "PortType", unlike the other services.
                 demInterrogaNreUtilizzatiPortTypeClient wsService = new demInterrogaNreUtilizzatiPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInterrogaNreUtilizzatiPortType"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
@@ -1420,8 +1419,8 @@ namespace DalviVex
         {
             if (filepath == null)
                 filepath = "SanitelCF.cer";
-            // A missing file throws InvalidOperationException. Every caller runs this outside its
-            // try block, so the exception goes out to the host rather than into the output file.
+            // A missing file throws InvalidOperationException. Every caller runs this inside its
+            // try block, so the message is written as BLOCCO.
             if (!File.Exists(filepath))
                 throw new InvalidOperationException("Certificato non trovato (" + filepath + ")");
             return new X509Certificate2(filepath);
