@@ -17,6 +17,7 @@ namespace CallWS.Tests
         [InlineData("Necessari argomenti.", new string[0])]
         [InlineData("<CodiceFiscaleOperatore> non valido.", new[] { "RSSMRA80A01H50", "10", "pin", "pwd" })]
         [InlineData("<WSDaRichiamare> deve essere un numero.", new[] { Operatore, "dieci", "pin", "pwd" })]
+        [InlineData("<PINCohesion> non valido.", new[] { Operatore, "10", "\"\"", "pwd" })]
         public void CallWS_RefusesBadArgumentsWithItsUsage(string message, string[] args)
         {
             OutputFile.deleteFile();

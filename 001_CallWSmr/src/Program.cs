@@ -101,10 +101,9 @@ namespace CallWSmr
                 }                
             }
             // Argument positions move with LIBOnly. Without the environment and LibDEM password
-            // the Cohesion password is at index 2 and the PIN at 3; with them they are at 4 and 5.
-            // The usage text lists the PIN before the password, but the code reads the password
-            // first.
-            string PwdCohesion = args[(LIBOnly) ? 2 : 4];
+            // the Cohesion PIN is at index 2 and the password at 3; with them they are at 4 and 5,
+            // as the usage text lists them. The password is checked first.
+            string PwdCohesion = args[(LIBOnly) ? 3 : 5];
             if (PwdCohesion == null || PwdCohesion.Equals(""))
             {
                 Console.WriteLine("<PasswordCohesion> non valida.");
@@ -119,7 +118,7 @@ namespace CallWSmr
                 Console.ReadLine();
                 return;
             }
-            string PINCohesion = args[(LIBOnly) ? 3 : 5];
+            string PINCohesion = args[(LIBOnly) ? 2 : 4];
             if (PINCohesion == null || PINCohesion.Equals(""))
             {
                 Console.WriteLine("<PINCohesion> non valido.");
@@ -135,7 +134,7 @@ namespace CallWSmr
                 return;
             }
             string OTPCohesion = null;
-            // The OTP is optional and is the argument right after the PIN. It is read only when
+            // The OTP is optional and is the argument right after the password. It is read only when
             // the argument count reaches that index, which is 4 in LIBOnly mode and 6 otherwise.
             // An empty OTP is stored as null, so an empty string and a missing one reach
             // setParameter the same way.
@@ -156,7 +155,7 @@ namespace CallWSmr
             }
             // setParameter must run before the switch, because every WS method below relies on
             // these parameters.
-            c.setParameter(CFOperatore, nAmbienteProduzioneOTest, PINCohesion, PwdCohesion, OTPCohesion);
+            c.setParameter(CFOperatore, nAmbienteProduzioneOTest, PwdCohesion, PINCohesion, OTPCohesion);
             // Any number outside 1–13 matches no case, so the program ends silently with no call
             // and no message.
             switch (WSDaRichiamare)
