@@ -134,7 +134,7 @@ namespace CallWSmr
                 return;
             }
             string OTPCohesion = null;
-            // The OTP is optional and is the argument right after the password. It is read only when
+            // The OTP is optional and comes right after the password. It is read only when
             // the argument count reaches that index, which is 4 in LIBOnly mode and 6 otherwise.
             // An empty OTP is stored as null, so an empty string and a missing one reach
             // setParameter the same way.

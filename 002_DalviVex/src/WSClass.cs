@@ -311,7 +311,7 @@ namespace DalviVex
 
             IniFile ini;
             // Failures while opening the input file are caught here. Exceptions from the reads and
-            // encryption below are caught with the call's own, and written as BLOCCO.
+            // encryption below fall into the try around the service call and are written as BLOCCO.
             try { ini = new IniFile(Path.Combine(INIBasePath ?? "", "WsLibInput.ini")); }
             catch
             {
