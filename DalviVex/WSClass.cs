@@ -2,22 +2,14 @@ using System;
 using System.ServiceModel;
 using INI;
 using DalviVex.VisualizzaErogato;
-using VisualizzaErogatoAI = DalviVex.VisualizzaErogato;
 using DalviVex.InvioErogato;
-using InvioErogatoAI = DalviVex.InvioErogato;
 using DalviVex.AnnullaErogato;
-using AnnullaErogatoAI = DalviVex.AnnullaErogato;
 using DalviVex.SospendiErogato;
-using SospendiErogatoAI = DalviVex.SospendiErogato;
 using DalviVex.VisualizzaPrescritto;
-using VisualizzaPrescrittoAI = DalviVex.VisualizzaPrescritto;
 using DalviVex.InvioPrescritto;
-using InvioPrescrittoAI = DalviVex.InvioPrescritto;
 using DalviVex.AnnullaPrescritto;
-using AnnullaPrescrittoAI = DalviVex.AnnullaPrescritto;
 using DalviVex.InterrogaAssEseRed;
 using DalviVex.InterrogaNreUtilizzati;
-using InterrogaNreUtilizzatiAI = DalviVex.InterrogaNreUtilizzati;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
@@ -68,23 +60,23 @@ namespace DalviVex
         /// overloads copy them into the VisualizzaPrescritto types so that a single writer produces
         /// the output sections. A null array becomes an empty one.
         /// </summary>
-        bool reportAnomalie(InterrogaNreUtilizzatiAI.erroreRicettaType[] ea, InterrogaNreUtilizzatiAI.comunicazioneType[] ec, IniFile outini, int key)
+        bool reportAnomalie(InterrogaNreUtilizzati.erroreRicettaType[] ea, InterrogaNreUtilizzati.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
@@ -92,21 +84,21 @@ namespace DalviVex
         }
         bool reportAnomalie(AnnullaPrescritto.erroreRicettaType[] ea, AnnullaPrescritto.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
@@ -114,43 +106,43 @@ namespace DalviVex
         }
         bool reportAnomalie(InvioPrescritto.erroreRicettaType[] ea, InvioPrescritto.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
             return reportAnomalie(ea0, ec0, outini, key);
         }
-        bool reportAnomalie(InvioErogatoAI.erroreRicettaType[] ea, InvioErogatoAI.comunicazioneType[] ec, IniFile outini, int key)
+        bool reportAnomalie(InvioErogato.erroreRicettaType[] ea, InvioErogato.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
@@ -158,43 +150,43 @@ namespace DalviVex
         }
         bool reportAnomalie(SospendiErogato.erroreRicettaType[] ea, SospendiErogato.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
             return reportAnomalie(ea0, ec0, outini, key);
         }
-        bool reportAnomalie(VisualizzaErogatoAI.erroreRicettaType[] ea, VisualizzaErogatoAI.comunicazioneType[] ec, IniFile outini, int key)
+        bool reportAnomalie(VisualizzaErogato.erroreRicettaType[] ea, VisualizzaErogato.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
@@ -202,21 +194,21 @@ namespace DalviVex
         }
         bool reportAnomalie(AnnullaErogato.erroreRicettaType[] ea, AnnullaErogato.comunicazioneType[] ec, IniFile outini, int key)
         {
-            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescrittoAI.erroreRicettaType[ea == null ? 0 : ea.Count()];
+            VisualizzaPrescritto.erroreRicettaType[] ea0 = new VisualizzaPrescritto.erroreRicettaType[ea == null ? 0 : ea.Count()];
             if (ea != null)
                 for (int i = 0; i < ea.Count(); i++)
                 {
-                    ea0[i] = new VisualizzaPrescrittoAI.erroreRicettaType();
+                    ea0[i] = new VisualizzaPrescritto.erroreRicettaType();
                     ea0[i].codEsito = ea[i].codEsito;
                     ea0[i].esito = ea[i].esito;
                     ea0[i].progPresc = ea[i].progPresc;
                     ea0[i].tipoErrore = ea[i].tipoErrore;
                 }
-            VisualizzaPrescrittoAI.comunicazioneType[] ec0 = new VisualizzaPrescrittoAI.comunicazioneType[ec == null ? 0 : ec.Count()];
+            VisualizzaPrescritto.comunicazioneType[] ec0 = new VisualizzaPrescritto.comunicazioneType[ec == null ? 0 : ec.Count()];
             if (ec != null)
                 for (int i = 0; i < ec.Count(); i++)
                 {
-                    ec0[i] = new VisualizzaPrescrittoAI.comunicazioneType();
+                    ec0[i] = new VisualizzaPrescritto.comunicazioneType();
                     ec0[i].codice = ec[i].codice;
                     ec0[i].messaggio = ec[i].messaggio;
                 }
@@ -570,10 +562,10 @@ namespace DalviVex
                 // Every list used in the rows must have at least as many entries as CodProdPrest. A
                 // shorter or missing list throws here, and BLOCCO is written.
                 if (codProdPrest != null && codProdPrest.Count() > 0) {
-                richiesta.ElencoDettagliPrescrInviiErogato = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType[codProdPrest.Count()];
+                richiesta.ElencoDettagliPrescrInviiErogato = new InvioErogato.dettaglioPrescrizioneInvioErogatoType[codProdPrest.Count()];
                 for (int i = 0; i < codProdPrest.Count(); i++)
                     {
-                        richiesta.ElencoDettagliPrescrInviiErogato[i] = new InvioErogatoAI.dettaglioPrescrizioneInvioErogatoType();
+                        richiesta.ElencoDettagliPrescrInviiErogato[i] = new InvioErogato.dettaglioPrescrizioneInvioErogatoType();
                         richiesta.ElencoDettagliPrescrInviiErogato[i].codBranca = codBranca[i];
                         richiesta.ElencoDettagliPrescrInviiErogato[i].codCatalogoPrescr = codCatalogoPrescr[i];
                         richiesta.ElencoDettagliPrescrInviiErogato[i].codProdPrest = codProdPrest[i];
@@ -1159,10 +1151,10 @@ namespace DalviVex
                 // list throws here, and BLOCCO is written.
                 if (codProdPrest != null && codProdPrest.Count() > 0)
                 {
-                    richiesta.ElencoDettagliPrescrizioni = new InvioPrescrittoAI.dettaglioPrescrizioneType[codProdPrest.Count()];
+                    richiesta.ElencoDettagliPrescrizioni = new InvioPrescritto.dettaglioPrescrizioneType[codProdPrest.Count()];
                     for (int i = 0; i < codProdPrest.Count(); i++)
                     {
-                        richiesta.ElencoDettagliPrescrizioni[i] = new InvioPrescrittoAI.dettaglioPrescrizioneType();
+                        richiesta.ElencoDettagliPrescrizioni[i] = new InvioPrescritto.dettaglioPrescrizioneType();
                         richiesta.ElencoDettagliPrescrizioni[i].approprPrescrittiva = approprPrescrittiva[i];
                         richiesta.ElencoDettagliPrescrizioni[i].codCatalogoPrescr = codCatalogoPrescr[i];
                         richiesta.ElencoDettagliPrescrizioni[i].codGruppoEquival = codGruppoEquival[i];
