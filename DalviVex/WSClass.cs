@@ -48,7 +48,7 @@ namespace DalviVex
         public void setParameter(string CFOperatore, int ProdTest, string PasswordCohesion, string PINCohesion, string OTPCohesion)
         {
             // Only 0 selects test. Any other value, negative ones included, selects production.
-            AmbienteTest = ProdTest == 0 ? true : false;
+            AmbienteTest = ProdTest == 0;
             this.CFOperatore = CFOperatore;
             this.PasswordCohesion = PasswordCohesion;
             this.PINCohesion = PINCohesion;
@@ -281,17 +281,15 @@ namespace DalviVex
             // The inner exception's message is preferred when there is one, because WCF and TLS
             // failures usually carry the real cause there. CRLF is replaced before LF so that a
             // Windows line break becomes one space rather than two.
-            outini.IniWriteValue("BLOCCO", "Messaggio", e.InnerException == null ? e.Message.ToString().Replace("\r\n", " ").Replace("\n", " ") : e.InnerException.Message.ToString().Replace("\r\n", " ").Replace("\n", " "));
-            Console.WriteLine("Errore: " + (e.InnerException == null ? e.Message.ToString() : e.InnerException.Message.ToString())); 
+            outini.IniWriteValue("BLOCCO", "Messaggio", e.InnerException == null ? e.Message.Replace("\r\n", " ").Replace("\n", " ") : e.InnerException.Message.Replace("\r\n", " ").Replace("\n", " "));
+            Console.WriteLine("Errore: " + (e.InnerException == null ? e.Message : e.InnerException.Message)); 
         }
         public Boolean IsBase64Encoded(String str)
         {
             // Any value longer than 16 characters counts as already encoded and is sent as read;
             // 16 or fewer is encrypted first. A null input throws here, because Length is read
             // with no null check.
-            if(str.Length>16)
-                return true;
-            return false;
+            return str.Length > 16;
         }
 
         public void WSVisualizzaErogatoRicetta()
@@ -1291,7 +1289,7 @@ namespace DalviVex
                 string dataCompilazioneRicettaDal = ini.IniReadWithoutSections("DataCompilazioneRicettaDal");
                 string dataCompilazioneRicettaAl = ini.IniReadWithoutSections("DataCompilazioneRicettaAl");
 
-                InterrogaNreUtilRicevuta ricevuta = new DalviVex.InterrogaNreUtilizzati.InterrogaNreUtilRicevuta();
+                InterrogaNreUtilRicevuta ricevuta = new InterrogaNreUtilRicevuta();
                 InterrogaNreUtilRichiesta richiesta = new InterrogaNreUtilRichiesta();
                 richiesta.cfAssistito = cfAssistito;
                 richiesta.cfMedico = cfMedico;

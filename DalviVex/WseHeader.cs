@@ -1,4 +1,3 @@
-using System.Text;
 using System.Xml;
 using System.ServiceModel.Channels;
 
@@ -34,9 +33,8 @@ namespace DalviVex
 
         protected override void OnWriteHeaderContents(XmlDictionaryWriter writer, MessageVersion messageVersion)
         {
-            var bytes = Encoding.UTF8.GetBytes(xml.OuterXml);
             // WriteRaw does no escaping, so the assertion's markup is inserted unchanged.
-            writer.WriteRaw(Encoding.UTF8.GetChars(bytes), 0, Encoding.UTF8.GetCharCount(bytes));
+            writer.WriteRaw(xml.OuterXml);
         }
 
         public override string Name
