@@ -46,8 +46,8 @@ namespace DalviVex
             WSSoap.WSSoapClient WSSClient = new WSSoap.WSSoapClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://cohesion2.regione.marche.it/STS/WS.asmx"));
             // Stops this client from rejecting STS replies whose headers are marked
             // mustUnderstand.
-            MustUnderstandBehavior MustUnderstandInspector = new MustUnderstandBehavior(false);
-            WSSClient.ChannelFactory.Endpoint.EndpointBehaviors.Add(MustUnderstandInspector);
+            MustUnderstandBehavior mb = new MustUnderstandBehavior(false);
+            WSSClient.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
             string samlResponse = WSSClient.getSAMLAssertion(this._cfoperatore, this._passwordcohesion, this._pincohesion, this._otpcohesion);
             // If the STS returns null, the request goes out unchanged and carries no security
             // header.

@@ -347,15 +347,15 @@ namespace DalviVex
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
                 // The operator credentials set through setParameter reach the service only through
                 // this behavior. It is added to the endpoint after the MustUnderstand behavior.
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.visualizzaErogato(richiesta);
 
                 // Nre is written from the input, not from the response. Section "1" holds the
@@ -608,15 +608,15 @@ namespace DalviVex
                 demInvioErogatoPortTypeClient wsService = new demInvioErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInvioErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.invioErogato(richiesta);
 
                 // The section key matches the one chosen from idTicket at the top.
@@ -692,15 +692,15 @@ namespace DalviVex
                 demAnnullaErogatoPortTypeClient wsService = new demAnnullaErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demAnnullaErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.annullaErogato(richiesta);
 
                 // Cancellation results go in section "4".
@@ -780,15 +780,15 @@ namespace DalviVex
                 demVisualizzaErogatoPortTypeClient wsService = new demVisualizzaErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demVisualizzaErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.visualizzaErogato(richiesta);
 
                 outini.IniWriteValue("" + 2, "Nre", ricevuta.nre);
@@ -867,15 +867,15 @@ namespace DalviVex
                 demSospendiErogatoPortTypeClient wsService = new demSospendiErogatoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demSospendiErogato"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.sospendiErogato(richiesta);
 
                 // Suspension results go in section "7".
@@ -938,15 +938,15 @@ namespace DalviVex
                 demVisualizzaPrescrittoPortTypeClient wsService = new demVisualizzaPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demVisualizzaPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.visualizzaPrescritto(richiesta);
 
                 outini.IniWriteValue("" + 10, "Nre", nre);
@@ -1177,15 +1177,15 @@ namespace DalviVex
                 demInvioPrescrittoPortTypeClient wsService = new demInvioPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInvioPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.invioPrescritto(richiesta);
 
                 // Results of sending a prescription go in section "11".
@@ -1234,15 +1234,15 @@ namespace DalviVex
                 demAnnullaPrescrittoPortTypeClient wsService = new demAnnullaPrescrittoPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demAnnullaPrescritto"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.annullaPrescritto(richiesta);
 
                 // Results of cancelling a prescription go in section "12".
@@ -1304,15 +1304,15 @@ namespace DalviVex
                 demInterrogaNreUtilizzatiPortTypeClient wsService = new demInterrogaNreUtilizzatiPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInterrogaNreUtilizzatiPortType"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta = wsService.interrogaNreUtilizzati(richiesta);
 
                 outini.IniWriteValue("" + 13, "CodEsitoInterrogaNreUtilizzati", ricevuta.codEsitoInterrogaNreUtilizzati);
@@ -1355,15 +1355,15 @@ namespace DalviVex
                 InterrogaAssEseRedPortTypeClient wsService = new InterrogaAssEseRedPortTypeClient(new BasicHttpBinding(BasicHttpSecurityMode.Transport), new EndpointAddress("https://sar" + (AmbienteTest ? "test" : "") + ".sanita.marche.it/services/demInterrogaAssEseRedPortType"));
                 System.ServiceModel.Description.MustUnderstandBehavior mb = new System.ServiceModel.Description.MustUnderstandBehavior(false);
                 wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(mb);
-                CustomEndpointBehavior myInspector = new CustomEndpointBehavior();
-                myInspector._cfoperatore = CFOperatore;
-                myInspector._passwordcohesion = PasswordCohesion;
-                myInspector._pincohesion = PINCohesion;
-                myInspector._otpcohesion = OTPCohesion;
-                myInspector.AmbienteTest = AmbienteTest;
-                myInspector.DEBUG = DEBUG;
-                myInspector.INIBasePath = INIBasePath;
-                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(myInspector);
+                CustomEndpointBehavior inspectorBehavior = new CustomEndpointBehavior();
+                inspectorBehavior._cfoperatore = CFOperatore;
+                inspectorBehavior._passwordcohesion = PasswordCohesion;
+                inspectorBehavior._pincohesion = PINCohesion;
+                inspectorBehavior._otpcohesion = OTPCohesion;
+                inspectorBehavior.AmbienteTest = AmbienteTest;
+                inspectorBehavior.DEBUG = DEBUG;
+                inspectorBehavior.INIBasePath = INIBasePath;
+                wsService.ChannelFactory.Endpoint.EndpointBehaviors.Add(inspectorBehavior);
                 ricevuta.@return = wsService.interrogaAssEseReddito(richiesta.interrogaAssEseReddito);
 
                 reportInfo(outini);
